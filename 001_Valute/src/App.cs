@@ -1,6 +1,5 @@
 using System;
 using System.Net.Http;
-using XLabs;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
 using XLabs.Platform.Services;
@@ -85,7 +84,7 @@ namespace Valute
         {
 
             // This only applies when no currency was saved. Example: a German device gets EUR, a
-            // culture named en-en gets GBP, and anything else gets USD.
+            // British device (en-GB) gets GBP, and anything else gets USD.
             if (DivisaDiRiferimento == "")
             {
                 if (CurrCulture.TwoLetterISOLanguageName.ToLower() == "it" ||
@@ -94,7 +93,7 @@ namespace Valute
                     CurrCulture.TwoLetterISOLanguageName.ToLower() == "es") {
                     DivisaDiRiferimento = "EUR";
                 }
-                else if(CurrCulture.Name.ToLower() == "en-en") {
+                else if(CurrCulture.Name.ToLower() == "en-gb") {
                     DivisaDiRiferimento = "GBP";
                 }
                 else { 

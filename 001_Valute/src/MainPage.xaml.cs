@@ -17,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Valute
 {
-    [XamlFilePath("MainPage.xaml")]
     public partial class MainPage : TabbedPage
     {
         private MainModel _model;
@@ -341,7 +340,7 @@ namespace Valute
 
         private async void ItemSelected_Click(object sender, EventArgs e)
         {
-            var item = (CambioItem)listView.SelectedItem;
+            var item = (CambioItem)listViewElencoValori.SelectedItem;
             // Header rows do not stand for a currency, so selecting them does nothing.
             if (item.Intestazione)
             {

@@ -1,11 +1,9 @@
 using Android.Gms.Ads;
-using Android.Gms.Ads.Mediation;
 using Android.OS;
 using Google.Ads.Mediation.Admob;
 using System;
 using System.Diagnostics;
 using Valute;
-using Valute.Intf;
 
 namespace Valute.Droid.Monetize
 {

@@ -5,12 +5,14 @@ namespace Valute
 {
     public class SettingsPage : ContentPage
     {
+        private Picker pckDivisaRiferimento;
+
         public SettingsPage()
         {
             Title = AppResources.impostazioni;
             BindingContext = App.SettingsModel;
 
-            var pckDivisaRiferimento = new Picker
+            pckDivisaRiferimento = new Picker
             {
                 ItemsSource = App.SettingsModel.Divise,
                 ItemDisplayBinding = new Binding("CodiceDescr")

@@ -177,6 +177,7 @@ namespace Android.OS
     {
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private int pending;
+        private int waiting;
         private Thread thread;
 
         public static Looper MainLooper { get; } = new Looper();
@@ -187,11 +188,20 @@ namespace Android.OS
         }
 
         /// <summary>
-        /// True when no work is queued and no async void handler started on it is still running.
+        /// True when no work is queued and every async void handler started on it that is still
+        /// running waits for the user (an open alert).
         /// </summary>
         public bool IsIdle
         {
-            get { return queue.Count == 0 && Volatile.Read(ref pending) == 0; }
+            get { return queue.Count == 0 && Volatile.Read(ref pending) <= Volatile.Read(ref waiting); }
+        }
+
+        /// <summary>
+        /// Counts the work that waits for the user: +1 when an alert opens, -1 when it is answered.
+        /// </summary>
+        internal void WaitingForUser(int change)
+        {
+            Interlocked.Add(ref waiting, change);
         }
 
         public void Post(Action action)

@@ -284,7 +284,11 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application)
         {
             Application = application;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => alerts.Add(args));
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
+            {
+                alerts.Add(args);
+                Looper.MainLooper.WaitingForUser(1);
+            });
         }
 
         /// <summary>
@@ -296,6 +300,7 @@ namespace Xamarin.Forms.Platform.Android
             if (alert == null || (text != alert.Accept && text != alert.Cancel))
                 return false;
             alerts.Remove(alert);
+            Looper.MainLooper.WaitingForUser(-1);
             alert.SetResult(text == alert.Accept);
             return true;
         }

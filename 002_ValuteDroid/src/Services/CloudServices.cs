@@ -24,7 +24,7 @@ namespace Valute.Droid.Services
         /// </summary>
         private JObject jObjectDevice;
 
-        private string baseServerClass = "https://parseapi.back4app.com/classes/";
+        private string baseServerClass = Environment.GetEnvironmentVariable("VALUTE_PARSE_URL") ?? "https://parseapi.back4app.com/classes/";
         private string request = "";
         private string response = "";
         private HttpServices httpServices = new HttpServices();

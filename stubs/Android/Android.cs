@@ -110,7 +110,6 @@ namespace Android.Content.PM
     public class PackageInfo
     {
         public int VersionCode { get; set; }
-        public string VersionName { get; set; }
     }
 
     public class PackageManager
@@ -131,8 +130,7 @@ namespace Android.Content.PM
                 throw new InvalidOperationException("NameNotFoundException: " + packageName);
             return new PackageInfo
             {
-                VersionCode = int.Parse(root.Attribute(android + "versionCode").Value),
-                VersionName = (string)root.Attribute(android + "versionName")
+                VersionCode = int.Parse(root.Attribute(android + "versionCode").Value)
             };
         }
     }
@@ -326,7 +324,7 @@ namespace Android.OS
                     idleSince = DateTime.MaxValue;
                 else if (idleSince == DateTime.MaxValue)
                     idleSince = DateTime.UtcNow;
-                else if (DateTime.UtcNow - idleSince > TimeSpan.FromMilliseconds(250))
+                else if (DateTime.UtcNow - idleSince > TimeSpan.FromMilliseconds(400))
                     return true;
             }
             return false;
@@ -339,19 +337,11 @@ namespace Android.Runtime
     public class RaiseThrowableEventArgs : EventArgs
     {
         public bool Handled { get; set; }
-        public Exception Exception { get; set; }
     }
 
     public static class AndroidEnvironment
     {
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
-
-        internal static bool Raise(Exception ex)
-        {
-            var args = new RaiseThrowableEventArgs { Exception = ex };
-            UnhandledExceptionRaiser?.Invoke(null, args);
-            return args.Handled;
-        }
     }
 
     public static class ResourceIdManager

@@ -169,7 +169,6 @@ namespace Xamarin.Forms.Platform.Android
 {
     public interface IVisualElementRenderer : IRegisterable
     {
-        VisualElement Element { get; }
         global::Android.Views.View View { get; }
         void SetElement(VisualElement element);
     }
@@ -197,11 +196,6 @@ namespace Xamarin.Forms.Platform.Android
         protected global::Android.Content.Context Context { get; }
         public TElement Element { get; private set; }
         public TNativeView Control { get; private set; }
-
-        VisualElement IVisualElementRenderer.Element
-        {
-            get { return Element; }
-        }
 
         global::Android.Views.View IVisualElementRenderer.View
         {

@@ -43,7 +43,9 @@ namespace Valute.Tests
             var chart = phone.Last("row listViewElencoValori 3");
             Assert.Contains("tabs: Converter | [Chart] | Rates", chart);
             Assert.Contains("Chart chart: 10 points, axis 0.727273 .. 0.733272\n", chart);
-            Assert.Contains("pckDivisaA picker: GBP", phone.Last("row listViewElencoValori 3", "tab 0"));
+            var converter = phone.Last("row listViewElencoValori 3", "tab 0");
+            Assert.Contains("pckDivisaA picker: GBP", converter);
+            Assert.Contains("lblValoreConvertito label: 0.7273\n", converter);
         }
 
         [Fact]

@@ -26,8 +26,6 @@ namespace Valute
                 if (!Set(ref _divisaRiferimentoIndex, value) || value < 0)
                     return;
                 var codice = Divise[value].Codice;
-                if (codice == App.DivisaDiRiferimento)
-                    return;
                 CrossSettings.Current.AddOrUpdateValue("divisariferimento", codice);
                 App.DivisaDiRiferimento = codice;
                 App.Inizializza();

@@ -425,10 +425,8 @@ namespace Android.Views
     {
         public View(Context context)
         {
-            Context = context;
         }
 
-        public Context Context { get; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
     }
 
@@ -440,30 +438,20 @@ namespace Android.Views
 
         public class LayoutParams
         {
-            public const int MatchParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
-
-            public int Width { get; set; }
-            public int Height { get; set; }
         }
     }
 }
 
 namespace Android.Widget
 {
-    public class LinearLayout : Android.Views.ViewGroup
+    public class LinearLayout
     {
-        public LinearLayout(Context context) : base(context)
-        {
-        }
-
-        public new class LayoutParams : Android.Views.ViewGroup.LayoutParams
+        public class LayoutParams : Android.Views.ViewGroup.LayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height)
             {
@@ -478,18 +466,12 @@ namespace Java.Lang
     {
         public Class Class
         {
-            get { return new Class(GetType()); }
+            get { return new Class(); }
         }
     }
 
     public sealed class Class
     {
-        public Class(Type type)
-        {
-            Type = type;
-        }
-
-        public Type Type { get; }
     }
 }
 

@@ -180,7 +180,7 @@ namespace Valute
 
         private void AdMobIntService_AdVideoClicked(object sender, EventArgs e)
         {
-            App.AdMobIntService.AdVideoCompleted -= AdMobIntService_AdVideoClicked;
+            App.AdMobIntService.AdVideoClicked -= AdMobIntService_AdVideoClicked;
             // Stores now plus two days, so the check on "dataultimoadvideo" in the Appearing
             // handler blocks the video for two days. The banners are hidden only for this page
             // instance.
@@ -341,8 +341,8 @@ namespace Valute
         private async void ItemSelected_Click(object sender, EventArgs e)
         {
             var item = (CambioItem)listViewElencoValori.SelectedItem;
-            // Header rows do not stand for a currency, so selecting them does nothing.
-            if (item.Intestazione)
+            // No selection, or a header row that does not stand for a currency, does nothing.
+            if (item == null || item.Intestazione)
             {
                 return;
             }

@@ -55,6 +55,12 @@ namespace Valute.Droid
             Global.MainActivity = this;
         }
 
+        protected override void OnDestroy()
+        {
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentUnhandledExceptionRaiser;
+            base.OnDestroy();
+        }
+
         private void AndroidEnvironmentUnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
         {
             e.Handled = true; 

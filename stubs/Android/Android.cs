@@ -58,6 +58,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnDestroy()
+        {
+        }
+
         public void StartActivity(Type type)
         {
             Launch(type);

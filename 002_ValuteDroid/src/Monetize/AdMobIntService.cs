@@ -119,6 +119,7 @@ namespace Valute.Droid.Monetize
         /// </summary>
         private void AdMobListener_AdVideoLoaded(object sender, EventArgs e)
         {
+            videoIsLoaded = true;
             if (this.AdVideoLoaded != null)
             {
                 this.AdVideoLoaded(this, null);
@@ -140,6 +141,7 @@ namespace Valute.Droid.Monetize
 
         private void AdMobListener_AdVideoCompleted(object sender, EventArgs e)
         {
+            videoIsCompleted = true;
             if (this.AdVideoCompleted != null)
             {
                 this.AdVideoCompleted(this, null);

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Net.Http.Headers;
 using System.Net.Http;
 
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Valute.Entities;
@@ -75,6 +76,10 @@ namespace Valute.Droid.Services
                 {
                     jObjectDevice = null;
                 }
+                // A failed lookup can't tell whether the row exists, so nothing is written rather
+                // than POSTing a duplicate.
+                if (jObjectDevice == null)
+                    return false;
             }
             JToken jresult = null;
             string oid = "";
@@ -95,7 +100,7 @@ namespace Valute.Droid.Services
             // numesecuzioni and version have no quotes, so they are sent as JSON numbers. All
             // other fields are strings.
             cString = "{" +
-                        "\"username\":\"" + _userName + "\"," +
+                        "\"username\":" + JsonConvert.ToString(_userName) + "," +
                         "\"pushrisposte\":\"" + "N" + "\"," +
                         "\"deviceid\":\"" + Impostazioni.DeviceId + "\"," +
                         "\"installationid\":\"" + Impostazioni.InstallationId + "\"," +

@@ -9,8 +9,8 @@ using Valute.Services;
 namespace Valute.Droid.Services
 {
     /// <summary>
-    /// Every request builds its own HttpClient, so the credential headers and timeout set here
-    /// never carry over between calls.
+    /// Every request builds its own HttpClient, disposed when the call ends, so the credential
+    /// headers and timeout set here never carry over between calls.
     /// </summary>
     public class HttpServices
     {
@@ -24,7 +24,7 @@ namespace Valute.Droid.Services
         {
             Dictionary<string, object> result;
 
-            var http = new HttpClient(new NativeMessageHandler());
+            using var http = new HttpClient(new NativeMessageHandler());
 
             //Per sucurezza
             AttivaCloud(http, funz);
@@ -69,7 +69,7 @@ namespace Valute.Droid.Services
         {
             Dictionary<string, object> result;
 
-            HttpClient http = new HttpClient(new NativeMessageHandler());
+            using HttpClient http = new HttpClient(new NativeMessageHandler());
 
             //Per sucurezza
             AttivaCloud(http, funz);
@@ -109,7 +109,7 @@ namespace Valute.Droid.Services
         {
             Dictionary<string, object> result;
 
-            var http = new HttpClient(new NativeMessageHandler());
+            using var http = new HttpClient(new NativeMessageHandler());
 
             //Per sucurezza
             AttivaCloud(http, funz);
@@ -152,7 +152,7 @@ namespace Valute.Droid.Services
         {
             Dictionary<string, object> result;
 
-            HttpClient http = new HttpClient(new NativeMessageHandler());
+            using HttpClient http = new HttpClient(new NativeMessageHandler());
 
             //Per sucurezza
             AttivaCloud(http, funz);
@@ -209,6 +209,8 @@ namespace Valute.Droid.Services
             {
                 webResponseAllString = "";
                 int numGiri = 0;
+                // The decoder keeps the bytes of a character split between two chunks.
+                var decoder = Encoding.UTF8.GetDecoder();
 
 
                 // The stream is disposed when the do-while finishes.
@@ -228,7 +230,9 @@ namespace Valute.Droid.Services
                         by = await stream.ReadAsync(bytes, index, maxCharLetti);
 
                         //usa encoding
-                        mystr = Encoding.UTF8.GetString(bytes, 0, by);
+                        char[] chars = new char[decoder.GetCharCount(bytes, 0, by)];
+                        decoder.GetChars(bytes, 0, by, chars, 0);
+                        mystr = new string(chars);
 
 
                         // Only the first `by` bytes were decoded, so a short final chunk adds no
@@ -264,7 +268,7 @@ namespace Valute.Droid.Services
         {
             Dictionary<string, object> result;
 
-            HttpClient http = new HttpClient(new NativeMessageHandler());
+            using HttpClient http = new HttpClient(new NativeMessageHandler());
 
 
 
@@ -317,6 +321,8 @@ namespace Valute.Droid.Services
             {
                 webResponseAllString = "";
                 int numGiri = 0;
+                // The decoder keeps the bytes of a character split between two chunks.
+                var decoder = Encoding.UTF8.GetDecoder();
 
 
                 using (var stream = await welcome.Content.ReadAsStreamAsync())
@@ -335,7 +341,9 @@ namespace Valute.Droid.Services
                         by = await stream.ReadAsync(bytes, index, maxCharLetti);
 
                         //usa encoding
-                        mystr = Encoding.UTF8.GetString(bytes, 0, by);
+                        char[] chars = new char[decoder.GetCharCount(bytes, 0, by)];
+                        decoder.GetChars(bytes, 0, by, chars, 0);
+                        mystr = new string(chars);
 
 
                         webResponseAllString = webResponseAllString + mystr;
@@ -375,7 +383,7 @@ namespace Valute.Droid.Services
                 {
                     Progr = progr,
                     Totale = total,
-                    Tag = ""
+                    Tag = tag
                 });
         }
 
